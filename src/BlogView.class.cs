@@ -351,5 +351,264 @@ namespace BlogExpress
 		#endregion
 	}
 	#endregion
+
+	#region public class ItemContent
+	/// <summary>
+	/// One item of a feed as XmlFormatter reads it; IsNew stays set until the item is caught up.
+	/// </summary>
+	[Serializable]
+	public class ItemContent
+	{
+		public string title;
+		public string link;
+		public string description;
+		public string author;
+		public string comments;
+		public string guid;
+		public string pubDate;
+		public bool IsNew;
+
+		public ItemContent(string title, string link, string description, string author, string comments, string guid, string pubDate, bool isNew)
+		{
+			this.title = title;
+			this.link = link;
+			this.description = description;
+			this.author = author;
+			this.comments = comments;
+			this.guid = guid;
+			this.pubDate = pubDate;
+			this.IsNew = isNew;
+		}
+	}
+	#endregion
+
+	#region public class NodeContent
+	/// <summary>
+	/// What a tree node holds and the data file keeps: the root, a category or a subscription.
+	/// </summary>
+	[Serializable]
+	public class NodeContent
+	{
+		public NodeTypes NodeType;
+		public string FeedAddr = "";
+		public string title = "";
+		public string link = "";
+		public string description = "";
+		public string pubDate = "";
+		public string lastBuildDate = "";
+		public string ttl = "";
+		public string image_url = "";
+		public string textInput = "";
+		public ArrayList ItemList = new ArrayList();
+		// The items held before the last sync, whose read state the fresh copy takes over.
+		public ArrayList SavedItemList = null;
+		public bool CanSync = true;
+		public DateTime lastSyncDate = DateTime.MinValue;
+		public int NewCount = 0;
+	}
+	#endregion
+
+	#region public class BlogView
+	/// <summary>
+	/// The tag of every tree node: its content, and the page drawn from it.
+	/// </summary>
+	public class BlogView
+	{
+		public NodeContent Content = new NodeContent();
+		public TreeNode TNode;
+
+		#region public constructors BlogView
+		/// <summary>
+		/// The root or a category.
+		/// </summary>
+		public BlogView(NodeTypes NodeType, string title, string description, TreeNode TNode)
+		{
+			this.Content.NodeType = NodeType;
+			this.Content.title = title;
+			this.Content.description = description;
+			this.TNode = TNode;
+		}
+
+		/// <summary>
+		/// A new subscription, read from the feed that SubscriptionForm fetched; every item is new.
+		/// </summary>
+		public BlogView(NodeTypes NodeType, string FeedAddr, string title, TreeNode TNode, string XmlStr, DateTime lastModifiedDate)
+		{
+			string errMsg = "";
+			this.Content.NodeType = NodeType;
+			this.Content.FeedAddr = FeedAddr;
+			this.Content.title = title;
+			this.TNode = TNode;
+			this.UpdateContent(XmlFormatter.Rss2Array(XmlStr, ref errMsg), lastModifiedDate);
+		}
+
+		/// <summary>
+		/// A node restored from the data file, or a subscription taken from an OPML outline.
+		/// </summary>
+		public BlogView(NodeTypes NodeType, string FeedAddr, string title, string link, string description,
+			string pubDate, string lastBuildDate, string ttl, string image_url, string textInput, TreeNode TNode,
+			ArrayList ItemList, ArrayList SavedItemList, bool CanSync, DateTime lastSyncDate)
+		{
+			this.Content.NodeType = NodeType;
+			this.Content.FeedAddr = FeedAddr;
+			this.Content.title = title;
+			this.Content.link = link;
+			this.Content.description = description;
+			this.Content.pubDate = pubDate;
+			this.Content.lastBuildDate = lastBuildDate;
+			this.Content.ttl = ttl;
+			this.Content.image_url = image_url;
+			this.Content.textInput = textInput;
+			this.Content.ItemList = ItemList;
+			this.Content.SavedItemList = SavedItemList;
+			this.Content.CanSync = CanSync;
+			this.Content.lastSyncDate = lastSyncDate;
+			this.Content.NewCount = CountNewItems(ItemList);
+			this.TNode = TNode;
+		}
+		#endregion
+
+		#region public method UpdateContent
+		/// <summary>
+		/// Takes a fresh copy of the feed, as Rss2Array gives it, into the subscription. The items
+		/// held so far become SavedItemList: an item of the copy found there keeps its read state,
+		/// any other comes in new.
+		/// </summary>
+		public void UpdateContent(ArrayList feedArray, DateTime lastSyncDate)
+		{
+			// The channel list by the positions that Rss2Array gives it; the title stays the node's.
+			ArrayList channelInfo = (ArrayList) feedArray[0];
+			this.Content.link = (string) channelInfo[1];
+			this.Content.description = (string) channelInfo[2];
+			this.Content.pubDate = (string) channelInfo[3];
+			this.Content.lastBuildDate = (string) channelInfo[4];
+			this.Content.ttl = (string) channelInfo[5];
+			this.Content.image_url = (string) channelInfo[6];
+			this.Content.textInput = (string) channelInfo[7];
+
+			this.Content.SavedItemList = this.Content.ItemList;
+			this.Content.ItemList = (feedArray.Count > 1) ? (ArrayList) feedArray[1] : new ArrayList();
+			foreach (ItemContent ic in this.Content.ItemList)
+			{
+				foreach (ItemContent saved in this.Content.SavedItemList)
+				{
+					// An item is known by its guid, or by its link and title where it has none.
+					if (ic.guid != "" ? ic.guid == saved.guid : (ic.link == saved.link && ic.title == saved.title))
+						ic.IsNew = saved.IsNew;
+				}
+			}
+			this.Content.NewCount = CountNewItems(this.Content.ItemList);
+			this.Content.lastSyncDate = lastSyncDate;
+		}
+
+		private static int CountNewItems(ArrayList ItemList)
+		{
+			int count = 0;
+			foreach (ItemContent ic in ItemList)
+			{
+				if (ic.IsNew)
+					count++;
+			}
+			return count;
+		}
+		#endregion
+
+		#region public properties CountNew, FeedCount
+		/// <summary>
+		/// The new items of this node and of every subscription under it.
+		/// </summary>
+		public int CountNew
+		{
+			get
+			{
+				int count = this.Content.NewCount;
+				foreach (TreeNode child in this.TNode.Nodes)
+				{
+					count += ((BlogView) child.Tag).CountNew;
+				}
+				return count;
+			}
+		}
+
+		/// <summary>
+		/// The subscriptions under this node.
+		/// </summary>
+		public int FeedCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (TreeNode child in this.TNode.Nodes)
+				{
+					if (((BlogView) child.Tag).Content.NodeType == NodeTypes.Subscription)
+						count++;
+					count += ((BlogView) child.Tag).FeedCount;
+				}
+				return count;
+			}
+		}
+		#endregion
+
+		#region public methods CatchUp, UpdateView
+		/// <summary>
+		/// Marks every item of this node, and of every subscription under it, read.
+		/// </summary>
+		public void CatchUp()
+		{
+			foreach (ItemContent ic in this.Content.ItemList)
+			{
+				ic.IsNew = false;
+			}
+			this.Content.NewCount = 0;
+			foreach (TreeNode child in this.TNode.Nodes)
+			{
+				((BlogView) child.Tag).CatchUp();
+			}
+		}
+
+		/// <summary>
+		/// Brings the node's tree label and its Overview page in line with Content.
+		/// </summary>
+		public void UpdateView()
+		{
+			this.TNode.Text = this.Content.title;
+			((mainForm) this.TNode.TreeView.FindForm()).ViewNodeHtml(this.TNode);
+		}
+		#endregion
+
+		#region public method CompleteHtml
+		/// <summary>
+		/// The node's page: a subscription's items, or the summary of a category or the root. The
+		/// theme file styles it where it lies in the working folder.
+		/// </summary>
+		public string CompleteHtml(string ThemeFileCSS)
+		{
+			ThemeView theme = new ThemeView();
+			string htmlStr;
+
+			if (this.Content.NodeType == NodeTypes.Subscription)
+			{
+				htmlStr = theme.SubHeaderHtml(this.Content) + theme.NavPath(this.TNode) + theme.LastModifiedDate(this.TNode)
+					+ theme.ItemListHtml(this.Content.ItemList, this.Content.NewCount, this.Content.ItemList.Count);
+			}
+			else
+			{
+				htmlStr = theme.CategoryHtml(this.Content.title, true, this.TNode)
+					+ theme.LatestTOC(this.TNode, this.TNode, 1) + theme.LatestCategoryTOC(this.TNode, true);
+				foreach (TreeNode child in this.TNode.Nodes)
+				{
+					NodeContent nc = ((BlogView) child.Tag).Content;
+					if (nc.NodeType == NodeTypes.Subscription && nc.NewCount > 0)
+						htmlStr += theme.CategorySubHeaderHtml(nc, child.Handle.ToString()) + theme.CategoryItemListHtml(nc.ItemList);
+				}
+			}
+
+			if (File.Exists(Directory.GetCurrentDirectory() + "\\" + ThemeFileCSS))
+				return theme.CompleteHtmlEx(this.Content.title, htmlStr, ThemeFileCSS);
+			return theme.CompleteHtml(this.Content.title, htmlStr);
+		}
+		#endregion
+	}
+	#endregion
 }
 #endregion

@@ -43,6 +43,14 @@ namespace BlogExpress
 			}
 		}
 
+		// The proxy that WebFetch goes through, or null where the options use none.
+		public Uri ProxyUri()
+		{
+			if (!UseProxy)
+				return null;
+			return new Uri("http://" + ProxyAddress + ":" + ProxyPort);
+		}
+
 		public string ThemeFileCSS = "XP.css";
 		// Auto Sync
 		public FileInfo serialFile = null;

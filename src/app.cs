@@ -833,6 +833,21 @@ namespace BlogExpress
 		private System.Windows.Forms.Label lblMsg;
 
         /// <summary>
+        /// Shows the message, starting just below the bottom right of the screen's working area.
+        /// </summary>
+        public NotifyForm(string msg)
+        {
+            InitializeComponent();
+            this.lblMsg.Text = msg;
+            Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
+            this.primaryPoint = new Point(workingArea.Right - this.Width, workingArea.Bottom);
+            this.displayPoint = this.primaryPoint;
+            this.Location = this.primaryPoint;
+            this.Show();
+            this.showTimer.Start();
+        }
+
+        /// <summary>
         /// Clean up any resources being used.
         /// </summary>
         protected override void Dispose( bool disposing )

@@ -2791,24 +2791,29 @@ namespace BlogExpress
 				SerializeData();
 				this.ViewNodeHtml(this.mainTreeView.SelectedNode);
 				setSyncTimer();
+				this.mainToolTip.RemoveAll();
 				this.saveStates();
-				//clear up the old serial file
-				try
+				// Where the data folder stays the same, the file just written is the old one.
+				if (oldSerialFile.ToString() != optionRecord.serialFile.ToString())
 				{
-					File.Delete(oldSerialFile.ToString());
-				}
-				catch
-				{
-				}
-				//clear up the old temp directory
-				try
-				{
-					// Directory.Delete without recursion removes only an empty directory;
-					// otherwise the exception is swallowed.
-					Directory.Delete(oldBEDir);
-				}
-				catch
-				{
+					//clear up the old serial file
+					try
+					{
+						File.Delete(oldSerialFile.ToString());
+					}
+					catch
+					{
+					}
+					//clear up the old temp directory
+					try
+					{
+						// Directory.Delete without recursion removes only an empty directory;
+						// otherwise the exception is swallowed.
+						Directory.Delete(oldBEDir);
+					}
+					catch
+					{
+					}
 				}
 			}
 		}
