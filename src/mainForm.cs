@@ -3048,6 +3048,10 @@ namespace BlogExpress
 		{
 			if (this.cutNode != null)
 			{
+				// Undo of a paste takes the node out again and puts it back under its old parent.
+				ArrayList savedNodes = new ArrayList();
+				savedNodes.Add(this.cutNode);
+				savedNodes.Add(this.cutNode.Parent);
 				this.mainTreeView.BeginUpdate();
 				this.cutNode.Remove();
 				if (((BlogView) this.mainTreeView.SelectedNode.Tag).Content.NodeType == NodeTypes.Subscription)
@@ -3059,6 +3063,8 @@ namespace BlogExpress
 				this.mainTreeView.SelectedNode.Expand();
 				this.mainTreeView.SelectedNode.EnsureVisible();
 				this.mainTreeView.EndUpdate();
+				savedNodes.Add(this.mainTreeView.SelectedNode);
+				undoRecorder.Record("Paste", savedNodes);
 				this.cutNode = null;
 			}
 			this.menuItemPaste.Enabled = false;
