@@ -2527,15 +2527,21 @@ namespace BlogExpress
 					// window cannot be left unusably small.
 					this.SetClientSizeCore(600,400);
 				}
-				try
+				// Before the form shows, applyStates holds the key open; Mono's registry loses an
+				// open key when the same key is opened and closed again, and the size came from
+				// there anyway.
+				if (this.Visible)
 				{
-					RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
-					mainTct.SetValue("mainWidth", this.ClientSize.Width);
-					mainTct.SetValue("mainHeight", this.ClientSize.Height);
-					mainTct.Close();
-				}
-				catch
-				{
+					try
+					{
+						RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+						mainTct.SetValue("mainWidth", this.ClientSize.Width);
+						mainTct.SetValue("mainHeight", this.ClientSize.Height);
+						mainTct.Close();
+					}
+					catch
+					{
+					}
 				}
 			}
 			else if (this.WindowState == FormWindowState.Minimized)

@@ -37,7 +37,11 @@ public static class Reader
 	public static mainForm Start(bool withDefaultOpml = false)
 	{
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
-		Registry.CurrentUser.DeleteSubKeyTree(@"Software\BlogExpress", false);
+		// Mono's registry refuses a key that was deleted in the same process: the values go instead.
+		RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+		foreach (string name in key.GetValueNames())
+			key.DeleteValue(name);
+		key.Close();
 		string work = NewFolder();
 		if (withDefaultOpml)
 			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Default.opml"), Path.Combine(work, "Default.opml"));
@@ -131,6 +135,11 @@ public static class Reader
 			}
 		};
 		timer.Start();
+	}
+
+	// An answer that leaves the dialog to itself.
+	public static void Leave(Form form)
+	{
 	}
 
 	// An answer that keeps the dialog's caption and presses one of its buttons.
