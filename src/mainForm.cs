@@ -1399,6 +1399,8 @@ namespace BlogExpress
 			// from an empty key. Every value read is guarded, and a missing value keeps the
 			// default written just before it.
 			RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+			// The saved place and sizes are the window's own, not to be scaled to the font at load.
+			this.AutoScale = false;
 
 			int x = 0, y = 0;
 			try
