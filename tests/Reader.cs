@@ -21,6 +21,8 @@ public static class Reader
 {
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
+	static ArrayList answering = new ArrayList();
+
 	static Reader()
 	{
 		Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", NewFolder());
@@ -36,6 +38,10 @@ public static class Reader
 	// A first start: no saved data and no registry; the working folder has Default.opml if asked.
 	public static mainForm Start(bool withDefaultOpml = false)
 	{
+		// Answers that a test left waiting for a dialog that never came are dropped.
+		foreach (System.Windows.Forms.Timer timer in answering)
+			timer.Stop();
+		answering.Clear();
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
 		// Mono's registry refuses a key that was deleted in the same process: the values go instead.
 		RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
@@ -113,6 +119,7 @@ public static class Reader
 			if (form.Visible)
 				seen.Add(form);
 		System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+		answering.Add(timer);
 		timer.Interval = 50;
 		timer.Tick += delegate
 		{
