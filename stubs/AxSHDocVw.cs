@@ -193,6 +193,13 @@ namespace AxSHDocVw
 		// and every link becomes a link of the label that keeps its address and target.
 		private void ShowPage(string html)
 		{
+			// An XML document that is no page, such as an OPML file, shows as its source.
+			if (Regex.IsMatch(html, @"^\s*<\?xml") && !Regex.IsMatch(html, "<html", RegexOptions.IgnoreCase))
+			{
+				this.page.Text = html;
+				this.page.Links.Clear();
+				return;
+			}
 			html = Regex.Replace(html, @"<!--.*?-->|<(head|script|style)\b.*?</\1\s*>", string.Empty, RegexOptions.IgnoreCase | RegexOptions.Singleline);
 			StringBuilder text = new StringBuilder();
 			ArrayList links = new ArrayList();

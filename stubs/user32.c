@@ -4,6 +4,12 @@
 #include <string.h>
 #include <X11/Xlib.h>
 
+/* A window of another program can go while it is looked at; that is no error here. */
+static int IgnoreError(Display *display, XErrorEvent *error)
+{
+	return 0;
+}
+
 static Window FindTitle(Display *display, Window window, const char *title)
 {
 	Window root, parent, *children = NULL, found = 0;
@@ -30,11 +36,15 @@ void *FindWindow(const char *lpClassName, const char *lpWindowName)
 {
 	Display *display = XOpenDisplay(NULL);
 	Window found = 0;
+	int (*handler)(Display *, XErrorEvent *);
 
 	if (display == NULL)
 		return NULL;
+	handler = XSetErrorHandler(IgnoreError);
 	if (lpWindowName != NULL)
 		found = FindTitle(display, DefaultRootWindow(display), lpWindowName);
+	XSync(display, False);
+	XSetErrorHandler(handler);
 	XCloseDisplay(display);
 	return (void *) found;
 }

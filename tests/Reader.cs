@@ -136,7 +136,15 @@ public static class Reader
 				if (form.Modal && form.Visible && !seen.Contains(form))
 				{
 					seen.Add(form);
-					((Action<Form>) pending.Dequeue())(form);
+					try
+					{
+						((Action<Form>) pending.Peek())(form);
+						pending.Dequeue();
+					}
+					catch (NotMineException)
+					{
+						// a dialog that goes by itself, such as a progress form
+					}
 					return;
 				}
 			}
@@ -154,9 +162,12 @@ public static class Reader
 	{
 		return delegate(Form form)
 		{
+			Button found = Find<Button>(form, button);
+			if (found == null)
+				throw new NotMineException();
 			if (captions != null)
 				captions.Add(form.Text);
-			Find<Button>(form, button).PerformClick();
+			found.PerformClick();
 		};
 	}
 
@@ -251,6 +262,10 @@ public static class Reader
 			xml.Append("<item><title>" + item + "</title><link>http://site.test/" + item + "</link><guid>" + item + "</guid><description>Text of " + item + "</description></item>");
 		return xml.Append("</channel></rss>").ToString();
 	}
+}
+
+public class NotMineException : Exception
+{
 }
 
 /// <summary>

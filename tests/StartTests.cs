@@ -40,6 +40,9 @@ public class StartTests
 			}
 			if (!second.HasExited)
 				second.Kill();
+			// Mono's X code trips over a window that goes while the pointer is on it.
+			second.WaitForExit();
+			Reader.Wait(500);
 			Assert.NotEqual(IntPtr.Zero, warning);
 		}
 		Assert.True(f.Visible);

@@ -71,7 +71,7 @@ public class SyncTests : IDisposable
 		this.server.LastModified = this.server.LastModified.AddDays(1);
 		this.server.Pages.Remove("/one");
 		ArrayList captions = new ArrayList();
-		Reader.Answer(Reader.Leave, Reader.Press("OK", captions));
+		Reader.Answer(Reader.Press("OK", captions));
 		Reader.Click(this.f, "menuItemSyncAll");
 		Assert.Equal("Synchronization Error", captions[0]);
 		Assert.Equal(0, New("Blogs/One"));
