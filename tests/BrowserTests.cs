@@ -180,12 +180,16 @@ public class BrowserTests : IDisposable
 		this.Drop(bar, 5, this.server.Url + "two", "mainToolBar_DragDrop");
 		Assert.Equal("Page Two", this.Tab(2).Text);
 
+		// The pages of the Help menu lie outside: this server stands in for them, as a proxy.
+		System.Net.GlobalProxySelection.Select = new System.Net.WebProxy(this.server.Url);
 		Reader.Click(this.f, "menuItemBEHomepage");
 		Reader.Click(this.f, "menuItemLicense");
 		Reader.Click(this.f, "menuItemDonation");
 		Assert.Equal("http://reader-home.example", this.Tab(3).wb.LocationURL);
 		Assert.Equal("http://creativecommons.org/licenses/by-nd-nc/1.0/", this.Tab(4).wb.LocationURL);
 		Assert.Equal("http://reader-home.example/donation", this.Tab(5).wb.LocationURL);
+		Assert.Contains("http://creativecommons.org/licenses/by-nd-nc/1.0/", this.server.Requests.ToArray());
+		System.Net.GlobalProxySelection.Select = System.Net.GlobalProxySelection.GetEmptyWebProxy();
 
 		this.f.mainTabControl.SelectedIndex = 0;
 		Reader.Call(Reader.Get<ContextMenu>(this.f, "tabContextMenu"), "OnPopup", EventArgs.Empty);
