@@ -2551,9 +2551,6 @@ namespace BlogExpress
 				// Minimizing hides the form to the tray and records Maximized as the state to
 				// restore on Unhide.
 				this.savedWindowState = FormWindowState.Maximized;
-				// It leaves the minimized state first: under Mono a form shown again while still
-				// minimized would come straight back here.
-				this.WindowState = FormWindowState.Normal;
 				this.doHide();
 			}
 		}
