@@ -19,7 +19,7 @@ public class BrowserTests : IDisposable
 		this.server.Pages["/one"] = "<html><head><title>Page One</title></head><body><p>First page. <a href=\"two\">Next</a> <a href=\"two\" target=\"_blank\">Elsewhere</a></p></body></html>";
 		this.server.Pages["/two"] = "<html><head><title>Page Two</title></head><body>Second page.</body></html>";
 		this.f = Reader.Start();
-		Reader.Answer(delegate(Form form) { ((MessageTextBox) form).textBox.Text = "Blogs"; Reader.Find<Button>(form, "OK").PerformClick(); });
+		Reader.Answer(Reader.Name("Blogs"));
 		Reader.Click(this.f, "menuItemNewCategory");
 		Reader.Subscribe(this.f, this.server.Url + "feed");
 	}

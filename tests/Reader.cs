@@ -195,6 +195,16 @@ public static class Reader
 		};
 	}
 
+	// An answer for a name dialog (new category, rename): the name, then OK.
+	public static Action<Form> Name(string text)
+	{
+		return delegate(Form form)
+		{
+			((MessageTextBox) form).textBox.Text = text;
+			Find<Button>(form, "OK").PerformClick();
+		};
+	}
+
 	// Adds a subscription under the selected category through File > New > Subscription.
 	public static TreeNode Subscribe(mainForm f, string url)
 	{

@@ -53,7 +53,7 @@ public class StartTests
 	public void ClosingSavesTheTreeTheWindowAndTheOptionsForTheNextStart()
 	{
 		mainForm f = Reader.Start();
-		Reader.Answer(delegate(Form form) { ((MessageTextBox) form).textBox.Text = "Blogs"; Reader.Find<Button>(form, "OK").PerformClick(); });
+		Reader.Answer(Reader.Name("Blogs"));
 		Reader.Click(f, "menuItemNewCategory");
 		f.optionRecord.Notify = true;
 		f.optionRecord.SyncInterval = 45;

@@ -110,11 +110,7 @@ public class SubscriptionTests
 	{
 		mainForm f = Reader.Start(true);
 		ArrayList captions = new ArrayList();
-		Action<Form> name(string text)
-		{
-			return delegate(Form form) { ((MessageTextBox) form).textBox.Text = text; Reader.Find<Button>(form, "OK").PerformClick(); };
-		}
-		Reader.Answer(name("News"), Reader.Press("OK", captions), name("Blogs"));
+		Reader.Answer(Reader.Name("News"), Reader.Press("OK", captions), Reader.Name("Blogs"));
 		Reader.Click(f, "menuItemNewCategory");
 		Assert.Equal("Error Creating Category", captions[0]);
 		Assert.Same(Reader.Node(f, "Blogs"), f.mainTreeView.SelectedNode);
@@ -124,7 +120,7 @@ public class SubscriptionTests
 		Assert.Null(Reader.Node(f, "Blogs"));
 
 		Reader.Select(f, "News/BBC News");
-		Reader.Answer(name("NASA Breaking News"), Reader.Press("OK", captions), name("World"));
+		Reader.Answer(Reader.Name("NASA Breaking News"), Reader.Press("OK", captions), Reader.Name("World"));
 		Reader.Click(f, "menuItemRename");
 		Assert.Equal("Rename Error", captions[1]);
 		Assert.Equal("World", Reader.View(f, "News/World").Content.title);

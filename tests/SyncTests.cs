@@ -15,7 +15,7 @@ public class SyncTests : IDisposable
 		this.server.Pages["/one"] = Reader.Rss2("One", "a1");
 		this.server.Pages["/two"] = Reader.Rss2("Two", "b1");
 		this.f = Reader.Start();
-		Reader.Answer(delegate(Form form) { ((MessageTextBox) form).textBox.Text = "Blogs"; Reader.Find<Button>(form, "OK").PerformClick(); });
+		Reader.Answer(Reader.Name("Blogs"));
 		Reader.Click(this.f, "menuItemNewCategory");
 		Reader.Subscribe(this.f, this.server.Url + "one");
 		Reader.Select(this.f, "Blogs");

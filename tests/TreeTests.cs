@@ -15,7 +15,7 @@ public class TreeTests : IDisposable
 	{
 		this.server.Pages["/feed"] = Reader.Rss2("Feed", "Alpha", "Beta");
 		this.f = Reader.Start(true);
-		Reader.Answer(delegate(Form form) { ((MessageTextBox) form).textBox.Text = "Blogs"; Reader.Find<Button>(form, "OK").PerformClick(); });
+		Reader.Answer(Reader.Name("Blogs"));
 		Reader.Select(this.f, "");
 		Reader.Click(this.f, "menuItemNewCategory");
 		Reader.Subscribe(this.f, this.server.Url + "feed");
