@@ -180,7 +180,9 @@ namespace BlogExpress
 				WebFetch theFetch = new WebFetch(new Uri(bv.Content.FeedAddr), this.lblStatus, this.mf.optionRecord.ProxyUri(), ref lastSyncDate);
 				if (theFetch.errMsg == "NOT MODIFIED")
 					return;
-				ArrayList feedArray = XmlFormatter.Rss2Array(theFetch.Text, ref errMsg);
+				// Where nothing came, WebFetch tells why, as New Subscription's Check shows it.
+				errMsg = theFetch.errMsg;
+				ArrayList feedArray = theFetch.Text == "" ? null : XmlFormatter.Rss2Array(theFetch.Text, ref errMsg);
 				if (feedArray != null)
 				{
 					bv.UpdateContent(feedArray, lastSyncDate);

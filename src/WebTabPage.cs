@@ -174,6 +174,10 @@ namespace BlogExpress
 				{
 					components.Dispose();
 				}
+				// A closed tab shows the one before it: Mono's tab control fails to take away
+				// the page that it shows.
+				if(mf.mainTabControl.SelectedTab == this)
+					mf.mainTabControl.SelectedIndex--;
 			}
 			base.Dispose( disposing );
 		}

@@ -668,7 +668,7 @@ namespace BlogExpress
                     // When the header names no known encoding, UTF-8 is used. A byte order mark in
                     // the body still takes precedence, because detection is enabled on the reader
                     // below.
-                    enc = Encoding.GetEncoding(webRes.ContentEncoding);
+                    enc = Encoding.GetEncoding(Regex.Match(webRes.ContentType, "charset=\"?([^\";]+)", RegexOptions.IgnoreCase).Groups[1].Value);
                 }
                 catch
                 {
@@ -754,7 +754,7 @@ namespace BlogExpress
                     Encoding objEncoding;
                     try
                     {
-                        objEncoding = Encoding.GetEncoding(hwResponse.ContentEncoding);
+                        objEncoding = Encoding.GetEncoding(Regex.Match(hwResponse.ContentType, "charset=\"?([^\";]+)", RegexOptions.IgnoreCase).Groups[1].Value);
                     }
                     catch(ObjectDisposedException)
                     {
@@ -770,6 +770,8 @@ namespace BlogExpress
                     }
 
                     int bytecount;
+                    // One reader serves every chunk: it keeps what it has buffered beyond the last.
+                    StreamReader isStreamReader = new StreamReader(hwResponse.GetResponseStream (), objEncoding, true);
                     while(flag == false)
                     {
                         // Sleep(0) gives up the rest of the time slice to other ready threads
@@ -779,7 +781,6 @@ namespace BlogExpress
                         // Read the Stream of the HttpWebResponce
                         // in chunks of up to 4096 characters
                         char[] buffer = new char[4096];
-                        StreamReader isStreamReader = new StreamReader(hwResponse.GetResponseStream (), objEncoding, true);
                         try {
                             // The loop ends when a read returns 0 or throws. A read error keeps
                             // what was received so far in Text and puts the message in errMsg.

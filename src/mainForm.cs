@@ -1893,18 +1893,18 @@ namespace BlogExpress
 		{
 			((BlogView) Node.Tag).CatchUp();
 		}
-		private void doCatchUpClick()
+		private void doCatchUpClick(TreeNode Node)
 		{
 			this.Cursor = Cursors.WaitCursor;
-			if (((BlogView) this.mainTreeView.SelectedNode.Tag).Content.NodeType == NodeTypes.Subscription)
+			if (((BlogView) Node.Tag).Content.NodeType == NodeTypes.Subscription)
 			{
-				doCatchUp(this.mainTreeView.SelectedNode);
+				doCatchUp(Node);
 			}
 			else
 			{
 				// On root or category, catch-up walks every descendant subscription. The final
 				// "Done" overwrites the last per-feed status text.
-				doCatchUpAll(this.mainTreeView.SelectedNode.Nodes);
+				doCatchUpAll(Node.Nodes);
 				this.sbarPanel[0].Text = "Done";
 			}
 			SerializeData();
@@ -2357,10 +2357,12 @@ namespace BlogExpress
 		{
 			MessageTextBox ntb = new MessageTextBox("Category Name", "New Category", null);
 			DialogResult checkResult = ntb.ShowDialog();
-			// The dialog is shown again until the name is unique among the selected node's
-			// children or the user cancels. The check runs before the selection is moved from a
-			// subscription to its parent.
-			while (checkResult == DialogResult.OK && LabelExist(this.mainTreeView.SelectedNode, ntb.textBox.Text))
+			// The dialog is shown again until the name is unique among the children of the
+			// category it goes into (a subscription's parent) or the user cancels.
+			TreeNode pNode = this.mainTreeView.SelectedNode;
+			if (((BlogView) pNode.Tag).Content.NodeType == NodeTypes.Subscription)
+				pNode = pNode.Parent;
+			while (checkResult == DialogResult.OK && LabelExist(pNode, ntb.textBox.Text))
 			{
 				MessageBox.Show(this, "Cannot create a category named '" + ntb.textBox.Text + 
 					"'. A category with the name you entered has already existed. Please specify a different name.", 
@@ -2609,9 +2611,10 @@ namespace BlogExpress
 			{
 				TreeNode actNode = null;
 				actNode = this.mainTreeView.GetNodeAt(e.X, e.Y);
-				// A right click selects the node under the pointer. Clicking empty space sets the
-				// selection to null.
-				this.mainTreeView.SelectedNode = actNode;
+				// A right click selects the node under the pointer. Clicking empty space leaves the
+				// selection as it is.
+				if (actNode != null)
+					this.mainTreeView.SelectedNode = actNode;
 
 				//arrange context menu
 				if (actNode != null)
@@ -2940,12 +2943,12 @@ namespace BlogExpress
 
 		private void menuItemCatchUp_Click(object sender, System.EventArgs e)
 		{
-			doCatchUpClick();
+			doCatchUpClick(this.mainTreeView.SelectedNode);
 		}
 
 		private void menuItemCatchUpAll_Click(object sender, System.EventArgs e)
 		{
-			doCatchUpClick();
+			doCatchUpClick(this.mainTreeView.Nodes[0]);
 		}
 
 		private void menuItemContentnIndex_Click(object sender, System.EventArgs e)
@@ -3060,10 +3063,16 @@ namespace BlogExpress
 				ArrayList savedNodes = new ArrayList();
 				savedNodes.Add(this.cutNode);
 				savedNodes.Add(this.cutNode.Parent);
-				this.mainTreeView.BeginUpdate();
-				this.cutNode.Remove();
 				if (((BlogView) this.mainTreeView.SelectedNode.Tag).Content.NodeType == NodeTypes.Subscription)
 					this.mainTreeView.SelectedNode = this.mainTreeView.SelectedNode.Parent;
+				// As doMove refuses it, a node is not pasted into itself or under its descendants.
+				if (ContainsAll(this.cutNode, this.mainTreeView.SelectedNode) || this.cutNode == this.mainTreeView.SelectedNode)
+				{
+					MessageBox.Show(this, "Cannot move an item '" + this.cutNode.Text + "' to its subitem '" + this.mainTreeView.SelectedNode.Text + "'.", "Moving Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
+				this.mainTreeView.BeginUpdate();
+				this.cutNode.Remove();
 				int iAdd = this.mainTreeView.SelectedNode.Nodes.Add(this.cutNode);
 				((BlogView) this.mainTreeView.SelectedNode.Nodes[iAdd].Tag).TNode = this.mainTreeView.SelectedNode.Nodes[iAdd];
 				this.mainTreeView.SelectedNode = this.mainTreeView.SelectedNode.Nodes[iAdd];
@@ -3132,7 +3141,7 @@ namespace BlogExpress
 					this.doSyncItem();
 					break;
 				case 2: 
-					this.doCatchUpClick();
+					this.doCatchUpClick(this.mainTreeView.SelectedNode);
 					break;
 				case 3: 
 					this.doProperties();
@@ -3358,11 +3367,10 @@ namespace BlogExpress
 			int iCountTemp;
 			iCountTemp = ((BlogView) this.mainTreeView.Nodes[0].Tag).CountNew;
 			newCount = (iCountTemp > 1)? " new items - " : " new item - ";
-			// GetNodeCount(true) counts all descendants, categories included, so the "feeds"
-			// figure counts every node under the root.
-			nodeAP = (this.mainTreeView.Nodes[0].GetNodeCount(true) > 1)? " feeds" : " feed";
+			// The "feeds" figure counts the subscriptions under the root, as the tree's tooltip does.
+			nodeAP = (CountSubNodes(this.mainTreeView.Nodes[0].Nodes, false) > 1)? " feeds" : " feed";
 			this.mainNotifyIcon.Text = "BlogExpress Reader - " + iCountTemp.ToString() + newCount 
-									 + this.mainTreeView.Nodes[0].GetNodeCount(true) + nodeAP;
+									 + CountSubNodes(this.mainTreeView.Nodes[0].Nodes, false) + nodeAP;
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for AxSHDocVw.AxWebBrowser, the Windows Forms wrapper of Internet Explorer's WebBrowser
 // control. Mono's AxHost cannot host ActiveX, and no browser engine is rebuilt here: this is a
-// Panel that loads a page (a file, a file: or http(s) address, about:blank), shows it as plain
+// panel that loads a page (a file, a file: or http(s) address, about:blank), shows it as plain
 // text with its links, keeps a back/forward history, and raises the events and the calls on the
 // DWebBrowserEvents sink that BlogExpress listens to.
 using System;
@@ -56,9 +56,8 @@ namespace AxSHDocVw
 		public DWebBrowserEvents2_NewWindow2Event(object ppDisp, bool cancel) { this.ppDisp = ppDisp; this.cancel = cancel; }
 	}
 
-	public class AxWebBrowser : Panel, ISupportInitialize
+	public class AxWebBrowser : FlowLayoutPanel, ISupportInitialize
 	{
-		private LinkLabel page = new LinkLabel();
 		private ConnectionPoint connectionPoint = new ConnectionPoint();
 		private ArrayList backList = new ArrayList();
 		private ArrayList forwardList = new ArrayList();
@@ -74,10 +73,9 @@ namespace AxSHDocVw
 		{
 			this.AutoScroll = true;
 			this.BackColor = SystemColors.Window;
-			this.page.AutoSize = true;
-			this.page.Location = new Point(8, 8);
-			this.page.LinkClicked += new LinkLabelLinkClickedEventHandler(this.page_LinkClicked);
-			this.Controls.Add(this.page);
+			this.FlowDirection = FlowDirection.TopDown;
+			this.WrapContents = false;
+			this.Padding = new Padding(5);
 		}
 
 		public void BeginInit()
@@ -196,8 +194,7 @@ namespace AxSHDocVw
 			// An XML document that is no page, such as an OPML file, shows as its source.
 			if (Regex.IsMatch(html, @"^\s*<\?xml") && !Regex.IsMatch(html, "<html", RegexOptions.IgnoreCase))
 			{
-				this.page.Text = html;
-				this.page.Links.Clear();
+				this.ShowText(html, new ArrayList());
 				return;
 			}
 			html = Regex.Replace(html, @"<!--.*?-->|<(head|script|style)\b.*?</\1\s*>", string.Empty, RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -234,14 +231,60 @@ namespace AxSHDocVw
 				else if (tag == "td")
 					text.Append(" ");
 			}
-			this.page.Text = text.ToString();
-			this.page.Links.Clear();
+			this.ShowText(text.ToString(), links);
+		}
+
+		// Mono's LinkLabel measures at most 32 pieces of its text, a piece a line and two a link,
+		// and fails past that: the text goes into as many labels as it takes, each beginning at a
+		// line or a link. Every page gets new labels, so none keeps the links of the page before.
+		private void ShowText(string text, ArrayList links)
+		{
+			while (this.Controls.Count > 0)
+				this.Controls[0].Dispose();
+			int from = 0;
+			int pieces = 0;
+			int next = 0;
+			int linkEnd = 0;
+			for (int i = 0; i <= text.Length; i++)
+			{
+				bool linkStarts = next < links.Count && (int) ((object[]) links[next])[0] == i;
+				bool lineEnds = i == text.Length || text[i] == '\n';
+				if (i == text.Length || pieces > 26 && i >= linkEnd && (linkStarts || lineEnds))
+				{
+					this.AddLabel(text.Substring(from, i - from), links, from);
+					from = lineEnds && !linkStarts ? i + 1 : i;
+					pieces = 0;
+				}
+				if (linkStarts)
+				{
+					linkEnd = i + (int) ((object[]) links[next++])[1];
+					pieces += 2;
+				}
+				else if (lineEnds)
+					pieces++;
+			}
+		}
+
+		private void AddLabel(string text, ArrayList links, int from)
+		{
+			LinkLabel label = new LinkLabel();
+			label.AutoSize = true;
+			label.MaximumSize = this.LabelSize;
+			label.Text = text;
+			label.Links.Clear();
 			foreach (object[] link in links)
 			{
-				int start = (int) link[0];
-				if (start < text.Length)
-					this.page.Links.Add(start, Math.Min((int) link[1], text.Length - start), link[2]);
+				int start = (int) link[0] - from;
+				if (start >= 0 && start < text.Length)
+					label.Links.Add(start, (int) link[1], link[2]);
 			}
+			label.LinkClicked += new LinkLabelLinkClickedEventHandler(this.page_LinkClicked);
+			this.Controls.Add(label);
+		}
+
+		private Size LabelSize
+		{
+			get { return new Size(Math.Max(this.ClientSize.Width - 24, 50), 0); }
 		}
 
 		private static string Attribute(string attributes, string name)
@@ -277,7 +320,8 @@ namespace AxSHDocVw
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
-			this.page.MaximumSize = new Size(Math.Max(this.ClientSize.Width - 24, 50), 0);
+			foreach (Control label in this.Controls)
+				label.MaximumSize = this.LabelSize;
 		}
 
 		// What GetOcx hands out: the connection point of DWebBrowserEvents, keeping one sink.

@@ -16,7 +16,7 @@ public class BrowserTests : IDisposable
 	{
 		this.server.Pages["/feed"] = "<rss version=\"2.0\"><channel><title>Feed</title><link>" + this.server.Url + "</link><description>D</description>"
 			+ "<item><title>Alpha</title><link>" + this.server.Url + "one</link></item></channel></rss>";
-		this.server.Pages["/one"] = "<html><head><title>Page One</title></head><body><p>First page. <a href=\"two\">Next</a> <a href=\"two\" target=\"_blank\">Elsewhere</a></p></body></html>";
+		this.server.Pages["/one"] = "<html><head><title>Page One</title></head><body><p>First page. <a href=\"two\">Next</a> <a href=\"two\" target=\"_blank\">Elsewhere</a> <a href=\"two\">Last</a></p></body></html>";
 		this.server.Pages["/two"] = "<html><head><title>Page Two</title></head><body>Second page.</body></html>";
 		this.f = Reader.Start();
 		Reader.Answer(Reader.Name("Blogs"));
@@ -114,8 +114,32 @@ public class BrowserTests : IDisposable
 		this.Press(bar, 1);
 		Assert.Equal("Page Two", tab.Text);
 
+		// A link followed from the focused page, then a click into the address box.
+		this.Press(bar, 0);
+		Reader.ClickLink(tab.wb, "Last");
+		Reader.Find<TextBox>(tab, null).Focus();
+		Reader.Wait(100);
+
+		Reader.Find<Button>(tab, "Close").Focus();
 		Reader.Find<Button>(tab, "Close").PerformClick();
 		Assert.Equal(1, this.f.mainTabControl.TabCount);
+		Assert.True(this.f.mainTabControl.TabPages[0].Visible);
+	}
+
+	[Fact]
+	public void APageWithManyLinksShowsAndItsLinksWork()
+	{
+		string[] items = new string[40];
+		for (int i = 0; i < items.Length; i++)
+			items[i] = "Item" + i;
+		this.server.Pages["/many"] = Reader.Rss2("Many", items);
+		Reader.Select(this.f, "Blogs");
+		Reader.Subscribe(this.f, this.server.Url + "many");
+		Reader.Wait(200);
+		Assert.Contains("Item0", Reader.Page(this.f));
+		Reader.ClickLink(this.Overview, "Item39");
+		Reader.Wait(200);
+		Assert.Equal("http://site.test/Item39", this.Tab(1).wb.LocationURL);
 	}
 
 	[Fact]
@@ -194,10 +218,12 @@ public class BrowserTests : IDisposable
 		this.f.mainTabControl.SelectedIndex = 0;
 		Reader.Call(Reader.Get<ContextMenu>(this.f, "tabContextMenu"), "OnPopup", EventArgs.Empty);
 		Assert.False(Reader.Get<MenuItem>(this.f, "menuItemCloseThisTab").Enabled);
-		this.f.mainTabControl.SelectedIndex = 5;
+		this.f.mainTabControl.SelectedIndex = 3;
+		Reader.Find<TextBox>(this.Tab(3), null).Focus();
 		Reader.Call(Reader.Get<ContextMenu>(this.f, "tabContextMenu"), "OnPopup", EventArgs.Empty);
 		Reader.Click(this.f, "menuItemCloseThisTab");
 		Assert.Equal(5, this.f.mainTabControl.TabCount);
+		Assert.True(this.f.mainTabControl.SelectedTab.Visible);
 	}
 
 	[Fact]

@@ -97,9 +97,12 @@ public class OptionsTests
 	{
 		mainForm f = Reader.Start();
 		ArrayList captions = new ArrayList();
-		Reader.Answer(Reader.Press("OK", captions));
+		Label version = null;
+		Reader.Answer(delegate(Form form) { version = Reader.Find<Label>(form, "lblVersion"); Reader.Press("OK", captions)(form); });
 		Reader.Click(f, "menuItemAbout");
 		Assert.Equal("About BlogExpress", captions[0]);
+		Assert.Equal("Version 1.0.0", version.Text);
+		Assert.True(version.PreferredWidth <= version.Width);
 		f.Dispose();
 	}
 }

@@ -22,10 +22,12 @@ public static class Reader
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
 	static ArrayList answering = new ArrayList();
+	static Exception thrown;
 
+	// What the reader throws while it handles a message would end it under Mono: Wait throws it.
 	static Reader()
 	{
-		Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", NewFolder());
+		Application.ThreadException += delegate(object sender, ThreadExceptionEventArgs e) { thrown = e.Exception; };
 	}
 
 	public static string NewFolder()
@@ -42,6 +44,7 @@ public static class Reader
 		foreach (System.Windows.Forms.Timer timer in answering)
 			timer.Stop();
 		answering.Clear();
+		thrown = null;
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
 		// Mono's registry refuses a key that was deleted in the same process: the values go instead.
 		RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
@@ -228,10 +231,13 @@ public static class Reader
 		};
 	}
 
-	// What the Overview shows: the text of the browser stand-in.
+	// What the Overview shows: the text of the browser stand-in's labels, a line apart.
 	public static string Page(Control browser)
 	{
-		return Find<LinkLabel>(browser, null).Text;
+		StringBuilder text = new StringBuilder();
+		foreach (Control label in browser.Controls)
+			text.Append(text.Length > 0 ? "\n" : "").Append(label.Text);
+		return text.ToString();
 	}
 
 	public static string Page(mainForm f)
@@ -239,19 +245,26 @@ public static class Reader
 		return Page(Get<Control>(f, "mainWB"));
 	}
 
-	// Clicks the page's link whose text is given, as a user does.
+	// Clicks the page's link whose text is given, as a user does: the label takes the focus, then
+	// the mouse goes down and up on the link.
 	public static void ClickLink(Control browser, string text)
 	{
-		LinkLabel page = Find<LinkLabel>(browser, null);
-		foreach (LinkLabel.Link link in page.Links)
-		{
-			if (page.Text.Substring(link.Start, link.Length) == text)
-			{
-				Call(page, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link));
-				return;
-			}
-		}
-		throw new ArgumentException("no link " + text + " in: " + page.Text);
+		foreach (LinkLabel page in browser.Controls)
+			foreach (LinkLabel.Link link in page.Links)
+				if (page.Text.Substring(link.Start, link.Length) == text)
+				{
+					page.Focus();
+					for (int y = 0; y < page.Height; y += 2)
+						for (int x = 0; x < page.Width; x += 2)
+							if (Call(page, "PointInLink", x, y) == link)
+							{
+								MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+								Call(page, "OnMouseDown", e);
+								Call(page, "OnMouseUp", e);
+								return;
+							}
+				}
+		throw new ArgumentException("no link " + text + " in: " + Page(browser));
 	}
 
 	// Lets the dialogs and timers of the reader run for a while.
@@ -263,6 +276,10 @@ public static class Reader
 			Application.DoEvents();
 			Thread.Sleep(10);
 		}
+		Exception e = thrown;
+		thrown = null;
+		if (e != null)
+			throw new TargetInvocationException(e);
 	}
 
 	public static string Rss2(string title, params string[] items)
@@ -285,6 +302,8 @@ public class FeedServer : IDisposable
 {
 	TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 	public Hashtable Pages = Hashtable.Synchronized(new Hashtable());
+	// The Content-Type of a page where it is not UTF-8 XML; the body is in the charset it names.
+	public Hashtable Types = Hashtable.Synchronized(new Hashtable());
 	public ArrayList Requests = ArrayList.Synchronized(new ArrayList());
 	public DateTime LastModified = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 	public string Url;
@@ -313,10 +332,13 @@ public class FeedServer : IDisposable
 					{
 					}
 					this.Requests.Add(target);
-					string text = (string) this.Pages[Regex.Replace(target, "^http://[^/]*", "")];
-					byte[] body = Encoding.UTF8.GetBytes(text ?? "Not Found");
+					string path = Regex.Replace(target, "^http://[^/]*", "");
+					string text = (string) this.Pages[path];
+					string type = (string) this.Types[path] ?? "text/xml; charset=utf-8";
+					Match charset = Regex.Match(type, "charset=(.*)");
+					byte[] body = (charset.Success ? Encoding.GetEncoding(charset.Groups[1].Value) : Encoding.UTF8).GetBytes(text ?? "Not Found");
 					byte[] head = Encoding.ASCII.GetBytes((text != null ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found")
-						+ "\r\nContent-Type: text/xml; charset=utf-8\r\nLast-Modified: " + this.LastModified.ToString("r")
+						+ "\r\nContent-Type: " + type + "\r\nLast-Modified: " + this.LastModified.ToString("r")
 						+ "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
 					stream.Write(head, 0, head.Length);
 					stream.Write(body, 0, body.Length);

@@ -88,7 +88,7 @@ public class StartTests
 
 		Reader.Click(f, "menuItemHide");
 		Reader.Call(icon, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
-		Assert.Equal("BlogExpress Reader - 0 new item - 3 feeds", icon.Text);
+		Assert.Equal("BlogExpress Reader - 0 new item - 2 feeds", icon.Text);
 		Reader.Click(f, "trayMenuShow");
 		Assert.True(f.Visible);
 

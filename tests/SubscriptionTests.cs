@@ -40,6 +40,29 @@ public class SubscriptionTests
 	}
 
 	[Fact]
+	public void AFeedIsReadInTheCharsetThatItsServerNames()
+	{
+		using (FeedServer server = new FeedServer())
+		{
+			string[] items = new string[200];
+			for (int i = 0; i < items.Length; i++)
+				items[i] = "Café " + i + " über — déjà";
+			server.Pages["/utf8"] = Reader.Rss2("Crème", items);
+			server.Types["/utf8"] = "text/xml";
+			server.Pages["/latin"] = Reader.Rss2("Café Latin", "Déjà vu");
+			server.Types["/latin"] = "text/xml; charset=ISO-8859-1";
+			mainForm f = Reader.Start();
+			Reader.Subscribe(f, server.Url + "utf8");
+			BlogView view = Reader.View(f, "Crème");
+			Assert.Equal(200, view.Content.ItemList.Count);
+			Assert.Equal("Café 199 über — déjà", ((ItemContent) view.Content.ItemList[199]).title);
+			Reader.Subscribe(f, server.Url + "latin");
+			Assert.Equal("Déjà vu", ((ItemContent) Reader.View(f, "Café Latin").Content.ItemList[0]).title);
+			f.Dispose();
+		}
+	}
+
+	[Fact]
 	public void DroppedLinkAndSideToolbarOpenTheDialog()
 	{
 		using (FeedServer server = new FeedServer())
@@ -119,10 +142,16 @@ public class SubscriptionTests
 		Reader.Click(f, "menuItemUndo");
 		Assert.Null(Reader.Node(f, "Blogs"));
 
+		// With a subscription selected, the name is checked in its category.
 		Reader.Select(f, "News/BBC News");
+		Reader.Answer(Reader.Name("NASA Breaking News"), Reader.Press("OK", captions), Reader.Press("Cancel"));
+		Reader.Click(f, "menuItemNewCategory");
+		Assert.Equal("Error Creating Category", captions[1]);
+		Assert.Equal(2, Reader.Node(f, "News").Nodes.Count);
+
 		Reader.Answer(Reader.Name("NASA Breaking News"), Reader.Press("OK", captions), Reader.Name("World"));
 		Reader.Click(f, "menuItemRename");
-		Assert.Equal("Rename Error", captions[1]);
+		Assert.Equal("Rename Error", captions[2]);
 		Assert.Equal("World", Reader.View(f, "News/World").Content.title);
 		Assert.Contains("Path: BlogExpress > News > World", Reader.Page(f));
 

@@ -71,9 +71,11 @@ public class SyncTests : IDisposable
 		this.server.LastModified = this.server.LastModified.AddDays(1);
 		this.server.Pages.Remove("/one");
 		ArrayList captions = new ArrayList();
-		Reader.Answer(Reader.Press("OK", captions));
+		string message = null;
+		Reader.Answer(delegate(Form form) { Reader.Press("OK", captions)(form); message = Reader.Find<Label>(form, "Msg").Text; });
 		Reader.Click(this.f, "menuItemSyncAll");
 		Assert.Equal("Synchronization Error", captions[0]);
+		Assert.Equal("Cannot synchronize 'One'. The remote server returned an error: (404) Not Found.", message);
 		Assert.Equal(0, New("Blogs/One"));
 		Assert.Equal(1, New("Blogs/Two"));
 	}

@@ -60,7 +60,7 @@ public class TreeTests : IDisposable
 
 		((ItemContent) Reader.View(this.f, "Blogs/Feed").Content.ItemList[0]).IsNew = true;
 		Reader.View(this.f, "Blogs/Feed").Content.NewCount = 1;
-		Reader.Select(this.f, "");
+		Reader.Select(this.f, "News/BBC News");
 		Reader.Click(this.f, "menuItemCatchUpAll");
 		Assert.Equal(0, Reader.View(this.f, "").CountNew);
 		Reader.Select(this.f, "Blogs/Feed");
@@ -112,11 +112,25 @@ public class TreeTests : IDisposable
 	public void ANodeCannotMoveIntoItselfOrItsOwnCategory()
 	{
 		ArrayList captions = new ArrayList();
-		Reader.Answer(Reader.Press("OK", captions), Reader.Press("OK", captions));
+		Reader.Answer(Reader.Press("OK", captions), Reader.Press("OK", captions), Reader.Press("OK", captions));
 		Reader.Call(this.f, "doMove", Reader.Node(this.f, "Blogs"), Reader.Node(this.f, "Blogs/Feed"));
 		Reader.Call(this.f, "doMove", Reader.Node(this.f, "Blogs/Feed"), Reader.Node(this.f, "Blogs"));
-		Assert.Equal(new object[] {"Moving Error", "Moving Error"}, captions.ToArray());
+		// Nor is it pasted into itself.
+		Reader.Select(this.f, "Blogs");
+		Reader.Click(this.f, "menuItemCut");
+		Reader.Select(this.f, "Blogs/Feed");
+		Reader.Click(this.f, "menuItemPaste");
+		Assert.Equal(new object[] {"Moving Error", "Moving Error", "Moving Error"}, captions.ToArray());
 		Assert.NotNull(Reader.Node(this.f, "Blogs/Feed"));
+	}
+
+	[Fact]
+	public void ARightClickOnEmptySpaceKeepsTheSelection()
+	{
+		TreeNode feed = Reader.Select(this.f, "Blogs/Feed");
+		Reader.Call(this.f, "mainTreeView_MouseDown", null, new MouseEventArgs(MouseButtons.Right, 1, 5, this.f.mainTreeView.Height - 5, 0));
+		Assert.Same(feed, this.f.mainTreeView.SelectedNode);
+		Reader.Call(Reader.Get<MenuItem>(this.f, "menuItemEdit"), "OnPopup", EventArgs.Empty);
 	}
 
 	[Fact]
