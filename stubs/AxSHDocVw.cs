@@ -75,7 +75,7 @@ namespace AxSHDocVw
 			this.BackColor = SystemColors.Window;
 			this.FlowDirection = FlowDirection.TopDown;
 			this.WrapContents = false;
-			this.Padding = new Padding(5);
+			this.Padding = new Padding(8);
 		}
 
 		public void BeginInit()
@@ -269,6 +269,7 @@ namespace AxSHDocVw
 		{
 			LinkLabel label = new LinkLabel();
 			label.AutoSize = true;
+			label.Margin = new Padding(0);
 			label.MaximumSize = this.LabelSize;
 			label.Text = text;
 			label.Links.Clear();
