@@ -3368,9 +3368,10 @@ namespace BlogExpress
 			iCountTemp = ((BlogView) this.mainTreeView.Nodes[0].Tag).CountNew;
 			newCount = (iCountTemp > 1)? " new items - " : " new item - ";
 			// The "feeds" figure counts the subscriptions under the root, as the tree's tooltip does.
-			nodeAP = (CountSubNodes(this.mainTreeView.Nodes[0].Nodes, false) > 1)? " feeds" : " feed";
+			int iFeedCount = CountSubNodes(this.mainTreeView.Nodes[0].Nodes, false);
+			nodeAP = (iFeedCount > 1)? " feeds" : " feed";
 			this.mainNotifyIcon.Text = "BlogExpress Reader - " + iCountTemp.ToString() + newCount 
-									 + CountSubNodes(this.mainTreeView.Nodes[0].Nodes, false) + nodeAP;
+									 + iFeedCount + nodeAP;
 		}
 	}
 }
