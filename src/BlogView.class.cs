@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Collections;
 using System.Windows.Forms;
+using Ganss.Xss;
 #endregion
 
 #region namespace BlogExpress
@@ -16,6 +17,10 @@ namespace BlogExpress
 	/// </summary>
 	public class ThemeView
 	{
+		// A feed's descriptions are its own markup: script, handlers and addresses other than
+		// http(s) are taken out before the page shows them.
+		private static HtmlSanitizer sanitizer = new HtmlSanitizer();
+
 		#region public constructor ThemeView
 		public ThemeView()
 		{
@@ -283,7 +288,7 @@ namespace BlogExpress
 				htmlStr += "<DIV class=\"Image_URL\"><A href =\"" + WebUtility.HtmlEncode(nc.link) + "\"><IMG src=\"" + WebUtility.HtmlEncode(nc.image_url) + "\" border=0 alt=\"" + WebUtility.HtmlEncode(nc.title) + "\"></A></DIV>";
 			}
 			htmlStr += "<P class=\"SubscriptionHeader\"><A href =\"" + WebUtility.HtmlEncode(nc.link) + "\">" + WebUtility.HtmlEncode(nc.title) + "</A></P>";
-			var tmpDescription = nc.description != "" ? nc.description : "&nbsp;";
+			var tmpDescription = nc.description != "" ? sanitizer.Sanitize(nc.description) : "&nbsp;";
 			htmlStr += "<P class=\"SubscriptionHeaderDescription\">" + tmpDescription + "</P>";
 
 			return htmlStr;
@@ -324,7 +329,7 @@ namespace BlogExpress
 						}
 					}
 
-					var tmpDescription = ic.description != "" ? ic.description : "No description";
+					var tmpDescription = ic.description != "" ? sanitizer.Sanitize(ic.description) : "No description";
 					if (ic.IsNew)
 					{
 						htmlStr += "<DIV class=\"DescriptionNew\"><P>" + tmpDescription + "</P>";

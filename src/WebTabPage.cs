@@ -233,6 +233,7 @@ namespace BlogExpress
 					}
 					if(mw.Send("[BlogExpress] "+lblTitle.Text,wb.LocationURL+"\n\n")==false){
 						MessageBox.Show(this,"Action cancelled by user or unknown error. Email is not sent.","MAPI", MessageBoxButtons.OK, MessageBoxIcon.Information);
+						mw.Logoff();
 						return;
 					}
 					mw.Logoff();

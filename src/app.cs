@@ -96,10 +96,10 @@ namespace BlogExpress
                                 bool foundAlt=false;
                                 XmlNodeList nodeList = xDoc.SelectNodes("atom:feed/atom:link", nsmgr);
                                 foreach(XmlNode node in nodeList) {
-                                    // The rel="alternate" link is the feed's web page. An Atom
-                                    // feed without one gets an empty link, so the description
-                                    // stays at index 2.
-                                    if (node.Attributes.GetNamedItem("rel").InnerText == "alternate") {
+                                    // The first rel="alternate" link is the feed's web page. An
+                                    // Atom feed without one gets an empty link, so the
+                                    // description stays at index 2.
+                                    if (!foundAlt && node.Attributes.GetNamedItem("rel").InnerText == "alternate") {
                                         resultInfo.Add(node.Attributes.GetNamedItem("href").InnerText);
                                         foundAlt=true;
                                     }
@@ -343,7 +343,9 @@ namespace BlogExpress
                                 bool foundAlt=false;
                                 XmlNodeList nodeList = xDoc.SelectNodes("atom:feed/atom:link", nsmgr);
                                 foreach(XmlNode node in nodeList) {
-                                    if (node.Attributes.GetNamedItem("rel").InnerText == "alternate") {
+                                    // Only the first alternate link is taken, so the positions
+                                    // after it never shift.
+                                    if (!foundAlt && node.Attributes.GetNamedItem("rel").InnerText == "alternate") {
                                         channelInfo.Add(node.Attributes.GetNamedItem("href").InnerText);
                                         foundAlt=true;
                                     }
@@ -464,8 +466,8 @@ namespace BlogExpress
                                 // A missing atom:content gives a null node, and that lands here,
                                 // so the summary's text is used instead. Because description was
                                 // reset to empty for this item, the check is true only when no
-                                // content was assigned.
-                                if (isAtom && description=="") {
+                                // content was assigned. An entry with neither keeps it empty.
+                                if (isAtom && description=="" && item.SelectSingleNode("atom:summary", nsmgr) != null) {
                                     description=item.SelectSingleNode("atom:summary", nsmgr).InnerText;
                                 }
                             }
@@ -576,7 +578,8 @@ namespace BlogExpress
                     }
                     catch {}
 
-                    if(contentNode.xmlUrl!=null) {
+                    // An outline with no feed address is left out.
+                    if(contentNode.xmlUrl!=String.Empty) {
                         result.Add(contentNode);
                     }
                 }
@@ -675,10 +678,12 @@ namespace BlogExpress
                     enc = Encoding.UTF8;
                 }
 
-                // Read the Stream of the HttpWebResponce
-                StreamReader iReadStream = new StreamReader (webRes.GetResponseStream(), enc, true);
-                mainContent=iReadStream.ReadToEnd();
-                iReadStream.Close();
+                // Read the Stream of the HttpWebResponce; the reader closes it, and with it the
+                // response, even where the read throws midway.
+                using (StreamReader iReadStream = new StreamReader (webRes.GetResponseStream(), enc, true))
+                {
+                    mainContent=iReadStream.ReadToEnd();
+                }
             }
 
             // Process any exception that may occur during receiving

@@ -1379,8 +1379,8 @@ namespace BlogExpress
 			
 			if (doneFlag)
 			{
-				// An exception while rebuilding leaves doneFlag true, even though the tree may be
-				// only partly filled.
+				// An exception while rebuilding reports failure: the tree may be only partly
+				// filled, and must not be saved over the file.
 				try
 				{
 					//Reproduce tag from objPath using original way
@@ -1388,6 +1388,7 @@ namespace BlogExpress
 				}
 				catch
 				{
+					doneFlag = false;
 				}
 			}
 			return doneFlag;
@@ -2028,6 +2029,9 @@ namespace BlogExpress
 				// together with its whole subtree, so its descendants keep their old font.
 				if (((BlogView) tnfReader.Tag).Content.CanSync)
 				{
+					// The font of the last refresh is released once the new one is set; a node that
+					// has none yet gives the tree's own.
+					System.Drawing.Font oldFont = tnfReader.NodeFont;
 					if (((BlogView) tnfReader.Tag).CountNew > 0)
 					{
 						// The bold font makes nodes with unread items stand out. A new Font object
@@ -2038,6 +2042,8 @@ namespace BlogExpress
 					{
 						tnfReader.NodeFont = new System.Drawing.Font(tnfReader.TreeView.Font, System.Drawing.FontStyle.Regular);
 					}
+					if (oldFont != null && oldFont != tnfReader.TreeView.Font)
+						oldFont.Dispose();
 					if (tnfReader.Nodes.Count > 0)
 					{
 						this.AdjustBoldTreeNode(tnfReader.Nodes);
@@ -2293,8 +2299,9 @@ namespace BlogExpress
 							{
 								MessageBox.Show(this, "Cannot phrase " + openOpmlDialog.FileName + ". " + tmpmsg, "Error Reading", MessageBoxButtons.OK, MessageBoxIcon.Error);
 							}
-							openStream.Close();
 						}
+						// The file is closed whether the merge goes on or is cancelled.
+						openStream.Close();
 				}
 				else
 				{
@@ -2525,6 +2532,7 @@ namespace BlogExpress
 		{
 			if (this.WindowState == FormWindowState.Normal)
 			{
+				this.savedWindowState = FormWindowState.Normal;
 				if (this.ClientSize.Width < 50 || this.ClientSize.Height < 50)
 				{
 					// A client area under 50 pixels in either direction is reset to 600x400 so the
@@ -2550,10 +2558,13 @@ namespace BlogExpress
 			}
 			else if (this.WindowState == FormWindowState.Minimized)
 			{
-				// Minimizing hides the form to the tray and records Maximized as the state to
-				// restore on Unhide.
-				this.savedWindowState = FormWindowState.Maximized;
+				// Minimizing hides the form to the tray; Unhide restores the state that the last
+				// resize before it recorded.
 				this.doHide();
+			}
+			else
+			{
+				this.savedWindowState = FormWindowState.Maximized;
 			}
 		}
 
@@ -2790,13 +2801,17 @@ namespace BlogExpress
 			{
 				optionRecord.InitBEDir();
 				optionRecord.InitTempCollection("blogview.html");
+				// The splitter follows the panel, as at the start, to stay between the tree and the
+				// browser.
 				if (optionRecord.leftPanel)
 				{
 					this.pnlSide.Dock = DockStyle.Left;
+					this.splitterSide.Dock = DockStyle.Left;
 				}
 				else
 				{
 					this.pnlSide.Dock = DockStyle.Right;
+					this.splitterSide.Dock = DockStyle.Right;
 				}
 				// Data is written to the new location before the old file is deleted.
 				SerializeData();
@@ -2991,10 +3006,10 @@ namespace BlogExpress
 				if(mvNode !=null && destNode != null)
 					doMove(mvNode, destNode);
 			}
-			else if(e.Effect == DragDropEffects.Link)
+			else if(e.Effect == DragDropEffects.Link && destNode != null)
 			{
-				// For a link drop, destNode must be a node; a drop on empty tree space gives null
-				// here.
+				// As with a move, a link dropped on empty tree space, where there is no node, does
+				// nothing.
 				if (((BlogView) destNode.Tag).Content.NodeType == NodeTypes.Subscription)
 					destNode = destNode.Parent;
 				this.mainTreeView.SelectedNode = destNode;

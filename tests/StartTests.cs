@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using BlogExpress;
 using Microsoft.Win32;
@@ -71,6 +72,26 @@ public class StartTests
 		Assert.Equal(new Size(640, 420), f.ClientSize);
 		Assert.Equal(place, f.DesktopLocation);
 		f.Dispose();
+	}
+
+	[Fact]
+	public void DataThatCannotBeRebuiltIsReportedAndNotSavedOver()
+	{
+		mainForm f = Reader.Start();
+		f.Close();
+		string file = f.optionRecord.serialFile.ToString();
+		using (Stream stream = File.Create(file))
+			new BinaryFormatter().Serialize(stream, new ArrayList(new object[] {new ArrayList(new object[] {"no node"})}));
+		byte[] saved = File.ReadAllBytes(file);
+
+		ArrayList captions = new ArrayList();
+		Reader.Answer(Reader.Press("OK", captions));
+		f = new mainForm();
+		Assert.False(f.loadingSuccess);
+		f.Close();
+		f.Dispose();
+		Assert.Equal(new object[] {"Reading Error"}, captions.ToArray());
+		Assert.Equal(saved, File.ReadAllBytes(file));
 	}
 
 	[Fact]

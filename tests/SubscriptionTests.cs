@@ -10,12 +10,15 @@ public class SubscriptionTests
 	const string Rss1 = "<rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\" xmlns=\"http://purl.org/rss/1.0/\"><channel><title>One</title><link>http://one.test/</link><description>RSS 1.0</description></channel><item><title>First</title><link>http://one.test/1</link></item></rdf:RDF>";
 	const string Rss09 = "<rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\" xmlns=\"http://my.netscape.com/rdf/simple/0.9/\"><channel><title>Nine</title><link>http://nine.test/</link><description>RSS 0.9</description></channel><item><title>First</title><link>http://nine.test/1</link></item></rdf:RDF>";
 	const string Atom = "<feed xmlns=\"http://purl.org/atom/ns#\"><title>Atom</title><link rel=\"alternate\" href=\"http://atom.test/\"/><entry><title>First</title><link rel=\"alternate\" href=\"http://atom.test/1\"/><summary>Sum</summary></entry></feed>";
+	// An entry may have neither content nor summary.
+	const string AtomBare = "<feed xmlns=\"http://purl.org/atom/ns#\"><title>Bare</title><entry><title>First</title></entry></feed>";
 
 	[Theory]
 	[InlineData("rss2", "Two")]
 	[InlineData("rss1", "One")]
 	[InlineData("rss09", "Nine")]
 	[InlineData("atom", "Atom")]
+	[InlineData("atom-bare", "Bare")]
 	public void NewSubscriptionReadsEachFormatUnderTheSelectedCategory(string format, string title)
 	{
 		using (FeedServer server = new FeedServer())
@@ -24,6 +27,7 @@ public class SubscriptionTests
 			server.Pages["/rss1"] = Rss1;
 			server.Pages["/rss09"] = Rss09;
 			server.Pages["/atom"] = Atom;
+			server.Pages["/atom-bare"] = AtomBare;
 			mainForm f = Reader.Start(true);
 			// A selected subscription stands for its category.
 			Reader.Select(f, "News/BBC News");
@@ -88,6 +92,11 @@ public class SubscriptionTests
 			Reader.Call(f, "mainTreeView_DragDrop", f.mainTreeView, new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.All, DragDropEffects.Link));
 			Assert.Equal(server.Url + "a", shownAddress);
 			Assert.NotNull(Reader.Node(f, "News/Dropped"));
+			// On empty tree space, where no node is, a dropped link does nothing.
+			int count = f.mainTreeView.GetNodeCount(true);
+			screen = f.mainTreeView.PointToScreen(new Point(2, f.mainTreeView.ClientSize.Height - 2));
+			Reader.Call(f, "mainTreeView_DragDrop", f.mainTreeView, new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.All, DragDropEffects.Link));
+			Assert.Equal(count, f.mainTreeView.GetNodeCount(true));
 
 			Reader.Select(f, "");
 			Reader.Answer(Reader.Address(server.Url + "b"));

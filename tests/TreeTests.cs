@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using BlogExpress;
 using Xunit;
@@ -47,6 +48,21 @@ public class TreeTests : IDisposable
 		Reader.Select(this.f, "Blogs");
 		Assert.Contains("Feed (2)", Reader.Page(this.f));
 		Assert.Contains("Details | CatchUp", Reader.Page(this.f));
+	}
+
+	[Fact]
+	public void AFeedsScriptsHandlersAndOtherAddressesDoNotReachItsPage()
+	{
+		this.server.Pages["/markup"] = "<rss version=\"2.0\"><channel><title>Markup</title><link>http://site.test/</link>"
+			+ "<description>&lt;b&gt;About&lt;/b&gt;&lt;script&gt;steal()&lt;/script&gt;</description><item><title>One</title>"
+			+ "<description>&lt;p onclick=\"steal()\"&gt;Kept&lt;/p&gt;&lt;img src=\"x\" onerror=\"steal()\"&gt;&lt;a href=\"catchup://1/\"&gt;Go&lt;/a&gt;</description></item></channel></rss>";
+		Reader.Select(this.f, "");
+		Reader.Subscribe(this.f, this.server.Url + "markup");
+		string html = File.ReadAllText(Reader.Get<AxSHDocVw.AxWebBrowser>(this.f, "mainWB").LocationURL);
+		Assert.Contains("<b>About</b>", html);
+		Assert.Contains("<p>Kept</p>", html);
+		Assert.DoesNotContain("steal", html);
+		Assert.DoesNotContain("catchup://1/", html);
 	}
 
 	[Fact]
