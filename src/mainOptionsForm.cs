@@ -269,8 +269,6 @@ namespace BlogExpress
 			this.optionRecord.UseProxy = this.cbUseProxy.Checked;
 			this.optionRecord.ProxyAddress = this.tbProxyAddress.Text;
 			this.optionRecord.ProxyPort = this.tbProxyPort.Text;
-			// mainForm docks the tree's panel; its splitter goes to the same side.
-			this.mf.splitterSide.Dock = this.optionRecord.leftPanel ? DockStyle.Left : DockStyle.Right;
 		}
 	}
 }
