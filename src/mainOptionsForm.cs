@@ -10,7 +10,6 @@ namespace BlogExpress
 	public class mainOptionsForm : System.Windows.Forms.Form
 	{
 		private ReaderOptionRecord optionRecord;
-		private mainForm mf;
 
 		private System.Windows.Forms.Label lblBEDir;
 		private System.Windows.Forms.TextBox tbBEDir;
@@ -35,7 +34,6 @@ namespace BlogExpress
 		{
 			InitializeComponent();
 			this.optionRecord = optionRecord;
-			this.mf = mf;
 
 			this.tbBEDir.Text = optionRecord.BEDir;
 			this.cbAutoSync.Checked = optionRecord.AutoSync;
