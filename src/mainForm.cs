@@ -1399,15 +1399,15 @@ namespace BlogExpress
 			// CreateSubKey opens the key if it exists and creates it otherwise, so first runs read
 			// from an empty key. Every value read is guarded, and a missing value keeps the
 			// default written just before it.
-			RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+			RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
 			// The saved place and sizes are the window's own, not to be scaled to the font at load.
 			this.AutoScale = false;
 
 			int x = 0, y = 0;
 			try
 			{
-				x = (int) mainTct.GetValue("mainX");
-				y = (int) mainTct.GetValue("mainY");
+				x = (int) regKey.GetValue("mainX");
+				y = (int) regKey.GetValue("mainY");
 			}
 			catch
 			{
@@ -1433,8 +1433,8 @@ namespace BlogExpress
 			int w = 0, h = 0; 
 			try
 			{
-				w = (int) mainTct.GetValue("mainWidth");
-				h = (int) mainTct.GetValue("mainHeight");
+				w = (int) regKey.GetValue("mainWidth");
+				h = (int) regKey.GetValue("mainHeight");
 			}
 			catch
 			{
@@ -1447,7 +1447,7 @@ namespace BlogExpress
 			int ws = 0; 
 			try
 			{
-				ws = (int) mainTct.GetValue("winState");
+				ws = (int) regKey.GetValue("winState");
 			}
 			catch
 			{
@@ -1461,7 +1461,7 @@ namespace BlogExpress
 
 			try
 			{
-				this.pnlSide.Size = new Size( (int) mainTct.GetValue("plWidth"), this.pnlSide.Size.Height);
+				this.pnlSide.Size = new Size( (int) regKey.GetValue("plWidth"), this.pnlSide.Size.Height);
 			}
 			catch
 			{
@@ -1469,7 +1469,7 @@ namespace BlogExpress
 
 			try
 			{
-				optionRecord.BEDir = mainTct.GetValue("BEDir").ToString();
+				optionRecord.BEDir = regKey.GetValue("BEDir").ToString();
 			}
 			catch
 			{
@@ -1481,7 +1481,7 @@ namespace BlogExpress
 			int tmpOption = 1;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("AutoSync");
+				tmpOption = (int) regKey.GetValue("AutoSync");
 			}
 			catch
 			{
@@ -1490,7 +1490,7 @@ namespace BlogExpress
 			tmpOption = 0;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("UseProxy");
+				tmpOption = (int) regKey.GetValue("UseProxy");
 			}
 			catch
 			{
@@ -1499,7 +1499,7 @@ namespace BlogExpress
 			tmpOption = 1;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("ShowTooltip");
+				tmpOption = (int) regKey.GetValue("ShowTooltip");
 			}
 			catch
 			{
@@ -1508,7 +1508,7 @@ namespace BlogExpress
 			tmpOption = 0;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("SyncAtStartUp");
+				tmpOption = (int) regKey.GetValue("SyncAtStartUp");
 			}
 			catch
 			{
@@ -1517,7 +1517,7 @@ namespace BlogExpress
 			tmpOption = 0;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("SwingWebTab");
+				tmpOption = (int) regKey.GetValue("SwingWebTab");
 			}
 			catch
 			{
@@ -1527,7 +1527,7 @@ namespace BlogExpress
 			tmpOption = this.optionRecord.SyncInterval;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("SyncInterval");
+				tmpOption = (int) regKey.GetValue("SyncInterval");
 			}
 			catch
 			{
@@ -1543,7 +1543,7 @@ namespace BlogExpress
 			tmpOption = 0;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("Notify");
+				tmpOption = (int) regKey.GetValue("Notify");
 			}
 			catch
 			{
@@ -1553,7 +1553,7 @@ namespace BlogExpress
 			tmpOption = 1;
 			try
 			{
-				tmpOption = (int) mainTct.GetValue("leftPanel");
+				tmpOption = (int) regKey.GetValue("leftPanel");
 			}
 			catch
 			{
@@ -1574,29 +1574,29 @@ namespace BlogExpress
 
 			try
 			{
-				optionRecord.ProxyAddress = (string) mainTct.GetValue("ProxyAddress");
+				optionRecord.ProxyAddress = (string) regKey.GetValue("ProxyAddress");
 			}
 			catch
 			{
 			}
 			try
 			{
-				optionRecord.ProxyPort = (string) mainTct.GetValue("ProxyPort");
+				optionRecord.ProxyPort = (string) regKey.GetValue("ProxyPort");
 			}
 			catch
 			{
 			}
 			
-			mainTct.Close();
+			regKey.Close();
 		}
 		private void saveStates()
 		{
-			RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+			RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
 			if (this.optionRecord.BEDir != null)
 			{
 				try
 				{
-					mainTct.SetValue("BEDir", this.optionRecord.BEDir);
+					regKey.SetValue("BEDir", this.optionRecord.BEDir);
 				}
 				catch
 				{
@@ -1606,7 +1606,7 @@ namespace BlogExpress
 			int tmpOption = (optionRecord.AutoSync? 1:0);
 			try
 			{
-				mainTct.SetValue("AutoSync", tmpOption);
+				regKey.SetValue("AutoSync", tmpOption);
 			}
 			catch
 			{
@@ -1614,7 +1614,7 @@ namespace BlogExpress
 			tmpOption = (optionRecord.UseProxy? 1:0);
 			try
 			{
-				mainTct.SetValue("UseProxy", tmpOption);
+				regKey.SetValue("UseProxy", tmpOption);
 			}
 			catch
 			{
@@ -1622,7 +1622,7 @@ namespace BlogExpress
 			tmpOption = (optionRecord.ShowTooltip? 1:0);
 			try
 			{
-				mainTct.SetValue("ShowTooltip", tmpOption);
+				regKey.SetValue("ShowTooltip", tmpOption);
 			}
 			catch
 			{
@@ -1630,7 +1630,7 @@ namespace BlogExpress
 			tmpOption = (optionRecord.SyncAtStartUp? 1:0);
 			try
 			{
-				mainTct.SetValue("SyncAtStartUp", tmpOption);
+				regKey.SetValue("SyncAtStartUp", tmpOption);
 			}
 			catch
 			{
@@ -1638,14 +1638,14 @@ namespace BlogExpress
 			tmpOption = (optionRecord.SwingWebTab? 1:0);
 			try
 			{
-				mainTct.SetValue("SwingWebTab", tmpOption);
+				regKey.SetValue("SwingWebTab", tmpOption);
 			}
 			catch
 			{
 			}
 			try
 			{
-				mainTct.SetValue("SyncInterval", optionRecord.SyncInterval);
+				regKey.SetValue("SyncInterval", optionRecord.SyncInterval);
 			}
 			catch
 			{
@@ -1654,7 +1654,7 @@ namespace BlogExpress
 			tmpOption = (optionRecord.Notify? 1:0);
 			try
 			{
-				mainTct.SetValue("Notify", tmpOption);
+				regKey.SetValue("Notify", tmpOption);
 			}
 			catch
 			{
@@ -1663,7 +1663,7 @@ namespace BlogExpress
 			tmpOption = (optionRecord.leftPanel? 1:0);
 			try
 			{
-				mainTct.SetValue("leftPanel", tmpOption);
+				regKey.SetValue("leftPanel", tmpOption);
 			}
 			catch
 			{
@@ -1671,14 +1671,14 @@ namespace BlogExpress
 
 			try
 			{
-				mainTct.SetValue("ProxyAddress", optionRecord.ProxyAddress);
+				regKey.SetValue("ProxyAddress", optionRecord.ProxyAddress);
 			}
 			catch
 			{
 			}
 			try
 			{
-				mainTct.SetValue("ProxyPort", optionRecord.ProxyPort);
+				regKey.SetValue("ProxyPort", optionRecord.ProxyPort);
 			}
 			catch
 			{
@@ -1691,7 +1691,7 @@ namespace BlogExpress
 			{
 				try
 				{
-					mainTct.SetValue("winState", 1);
+					regKey.SetValue("winState", 1);
 				}
 				catch
 				{
@@ -1701,7 +1701,7 @@ namespace BlogExpress
 			{
 				try
 				{
-					mainTct.SetValue("winState", (int) FormWindowState.Normal);
+					regKey.SetValue("winState", (int) FormWindowState.Normal);
 				}
 				catch
 				{
@@ -1710,23 +1710,23 @@ namespace BlogExpress
 				{
 					try
 					{
-						mainTct.SetValue("mainX", this.DesktopLocation.X);
-						mainTct.SetValue("mainY", this.DesktopLocation.Y);
+						regKey.SetValue("mainX", this.DesktopLocation.X);
+						regKey.SetValue("mainY", this.DesktopLocation.Y);
 					}
 					catch
 					{
 					}
 					try
 					{
-						mainTct.SetValue("mainWidth", this.ClientSize.Width);
-						mainTct.SetValue("mainHeight", this.ClientSize.Height);
+						regKey.SetValue("mainWidth", this.ClientSize.Width);
+						regKey.SetValue("mainHeight", this.ClientSize.Height);
 					}
 					catch
 					{
 					}
 				}
 			}
-			mainTct.Close();
+			regKey.Close();
 		}
 		
 		private void arrangeMenuItems(NodeTypes selectedItem)
@@ -2546,10 +2546,10 @@ namespace BlogExpress
 				{
 					try
 					{
-						RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
-						mainTct.SetValue("mainWidth", this.ClientSize.Width);
-						mainTct.SetValue("mainHeight", this.ClientSize.Height);
-						mainTct.Close();
+						RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+						regKey.SetValue("mainWidth", this.ClientSize.Width);
+						regKey.SetValue("mainHeight", this.ClientSize.Height);
+						regKey.Close();
 					}
 					catch
 					{
@@ -2590,10 +2590,10 @@ namespace BlogExpress
 
 				try
 				{
-					RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
-					mainTct.SetValue("mainX", this.DesktopLocation.X);
-					mainTct.SetValue("mainY", this.DesktopLocation.Y);
-					mainTct.Close();
+					RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+					regKey.SetValue("mainX", this.DesktopLocation.X);
+					regKey.SetValue("mainY", this.DesktopLocation.Y);
+					regKey.Close();
 				}
 				catch
 				{
@@ -2603,15 +2603,15 @@ namespace BlogExpress
 
 		private void pnlSide_Resize(object sender, System.EventArgs e)
 		{
-			RegistryKey mainTct = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
+			RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"Software\BlogExpress\Reader");
 			try
 			{
-				mainTct.SetValue("plWidth", this.pnlSide.Size.Width);
+				regKey.SetValue("plWidth", this.pnlSide.Size.Width);
 			}
 			catch
 			{
 			}
-			mainTct.Close();
+			regKey.Close();
 		}
 
 		private void mainTreeView_MouseDown(object sender, MouseEventArgs e)
