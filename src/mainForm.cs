@@ -1296,7 +1296,7 @@ namespace BlogExpress
 					tmpnc = (NodeContent) al_in[i];
 
 					//set image index of the new node
-					if ((int) tmpnc.NodeType == 0)
+					if (tmpnc.NodeType == NodeTypes.Root)
 					{
 						iconTable = new int[] {0, 1};
 					}
@@ -1327,7 +1327,7 @@ namespace BlogExpress
 					tmpnc = (NodeContent) ((ArrayList) al_in[i])[0];
 
 					//set image index of the new node
-					if ((int) tmpnc.NodeType == 0)
+					if (tmpnc.NodeType == NodeTypes.Root)
 					{
 						iconTable = new int[] {0, 1};
 					}
@@ -2656,7 +2656,7 @@ namespace BlogExpress
 																				   this.menuItemPaste.CloneMenu(),new MenuItem("-"), this.menuItemDelete.CloneMenu(), 
 																				   this.menuItemRename.CloneMenu(), new MenuItem("-"), this.menuItemProperties.CloneMenu()});
 					}
-					else if ((int) ((BlogView) actNode.Tag).Content.NodeType == 0)
+					else if (((BlogView) actNode.Tag).Content.NodeType == NodeTypes.Root)
 					{
 						this.mainContextMenu.MenuItems.AddRange(new MenuItem[] {this.menuItemSyncAll.CloneMenu(), this.menuItemCatchUpAll.CloneMenu(),
 																				   new MenuItem("-"), this.menuItemNew.CloneMenu(),
@@ -2973,8 +2973,8 @@ namespace BlogExpress
 
 		private void mainTreeView_ItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e)
 		{
-			// The root (type 0) cannot be dragged.
-			if ((int) ((BlogView) ((TreeNode) e.Item).Tag).Content.NodeType != 0)
+			// The root cannot be dragged.
+			if (((BlogView) ((TreeNode) e.Item).Tag).Content.NodeType != NodeTypes.Root)
 			{
 				this.mainTreeView.DoDragDrop(e.Item, DragDropEffects.Move);
 			}
