@@ -30,12 +30,12 @@ namespace BlogExpress
             }
 
             catch (XmlException xe) {
-                errMsg = xe.Message.ToString();
+                errMsg = xe.Message;
                 xDoc = null;
             }
 
             catch (Exception e) {
-                errMsg = e.Message.ToString();
+                errMsg = e.Message;
                 xDoc = null;
             }
 
@@ -145,11 +145,11 @@ namespace BlogExpress
                 xDoc.LoadXml(XmlStr);
             }
             catch(XmlException xe) {
-                errMsg = xe.Message.ToString();
+                errMsg = xe.Message;
                 xDoc=null;
             }
             catch (Exception e) {
-                errMsg = e.Message.ToString();
+                errMsg = e.Message;
                 xDoc=null;
             }
 

@@ -1109,7 +1109,7 @@ namespace BlogExpress
 			{
 				Cancel = true;
 
-				TreeNode foundNode = findNodeByHandle(mainTreeView.Nodes[0], Regex.Replace(Regex.Replace(URL, "^subscription://","").ToString(), "/$","").ToString());
+				TreeNode foundNode = findNodeByHandle(mainTreeView.Nodes[0], Regex.Replace(Regex.Replace(URL, "^subscription://",""), "/$",""));
 				// If no node has that handle, the root is selected instead, so the overview always
 				// shows some node.
 				this.mainTreeView.SelectedNode = (foundNode != null)? foundNode : this.mainTreeView.Nodes[0];
@@ -1120,7 +1120,7 @@ namespace BlogExpress
 			{
 				Cancel = true;
 
-				TreeNode foundNode = findNodeByHandle(mainTreeView.Nodes[0], Regex.Replace(Regex.Replace(URL, "^catchup://","").ToString(), "/$","").ToString());
+				TreeNode foundNode = findNodeByHandle(mainTreeView.Nodes[0], Regex.Replace(Regex.Replace(URL, "^catchup://",""), "/$",""));
 				// The node found here is passed on without a null check, so the handle must match
 				// a node under the root.
 				this.doCatchUp(foundNode);
@@ -1486,7 +1486,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.AutoSync = (tmpOption==1)?true:false;;
+			this.optionRecord.AutoSync = (tmpOption==1);
 			tmpOption = 0;
 			try
 			{
@@ -1495,7 +1495,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.UseProxy = (tmpOption==1)?true:false;;
+			this.optionRecord.UseProxy = (tmpOption==1);
 			tmpOption = 1;
 			try
 			{
@@ -1504,7 +1504,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.ShowTooltip = (tmpOption==1)?true:false;;
+			this.optionRecord.ShowTooltip = (tmpOption==1);
 			tmpOption = 0;
 			try
 			{
@@ -1513,7 +1513,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.SyncAtStartUp = (tmpOption==1)?true:false;
+			this.optionRecord.SyncAtStartUp = (tmpOption==1);
 			tmpOption = 0;
 			try
 			{
@@ -1522,7 +1522,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.SwingWebTab = (tmpOption==1)?true:false;
+			this.optionRecord.SwingWebTab = (tmpOption==1);
 
 			tmpOption = this.optionRecord.SyncInterval;
 			try
@@ -1548,7 +1548,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.Notify = (tmpOption==1)?true:false;
+			this.optionRecord.Notify = (tmpOption==1);
 
 			tmpOption = 1;
 			try
@@ -1558,7 +1558,7 @@ namespace BlogExpress
 			catch
 			{
 			}
-			this.optionRecord.leftPanel = (tmpOption==1)?true:false;
+			this.optionRecord.leftPanel = (tmpOption==1);
 			// The splitter is docked to the same side as the panel, so it stays between the tree
 			// and the browser.
 			if (this.optionRecord.leftPanel)
