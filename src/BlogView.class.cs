@@ -239,7 +239,7 @@ namespace BlogExpress
 		}
 		#endregion
 
-		#region CaftegorySubHeader
+		#region CategorySubHeader
 		public string CategorySubHeaderHtml(NodeContent nc, string tnHandle)
 		{
 			string htmlStr = ""; 

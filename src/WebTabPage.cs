@@ -85,13 +85,13 @@ namespace BlogExpress
 			btnGo.Width=34;
 			btnGo.Dock=DockStyle.Right;
 
-			Button btnAdd=new Button();
-			btnAdd.Text="Address";
-			btnAdd.FlatStyle=FlatStyle.Flat;
-			btnAdd.ForeColor=SystemColors.ActiveCaption;
-			btnAdd.Width=60;
-			btnAdd.Enabled=false;
-			btnAdd.Dock=DockStyle.Left;
+			Button btnAddress=new Button();
+			btnAddress.Text="Address";
+			btnAddress.FlatStyle=FlatStyle.Flat;
+			btnAddress.ForeColor=SystemColors.ActiveCaption;
+			btnAddress.Width=60;
+			btnAddress.Enabled=false;
+			btnAddress.Dock=DockStyle.Left;
 
 			Label lbl1=new Label();
 			lbl1.Width=1;
@@ -109,19 +109,19 @@ namespace BlogExpress
 			lbl3.Height=1;
 			lbl3.Dock=DockStyle.Top;
 
-			Panel paP=new Panel();
-			paP.SuspendLayout();
-			paP.Dock=DockStyle.Fill;
+			Panel addrBoxPanel=new Panel();
+			addrBoxPanel.SuspendLayout();
+			addrBoxPanel.Dock=DockStyle.Fill;
 			// lbl3 is added after AddrBox, so it docks first and leaves a 1-pixel gap above the
 			// text box.
-			paP.Controls.AddRange(new Control[]{AddrBox, lbl3});
-			paP.ResumeLayout();
+			addrBoxPanel.Controls.AddRange(new Control[]{AddrBox, lbl3});
+			addrBoxPanel.ResumeLayout();
 
 			Panel panel2=new Panel();
 			panel2.SuspendLayout();
 			panel2.Height=22;
 			panel2.Dock=DockStyle.Top;
-			panel2.Controls.AddRange(new Control[]{paP,lbl1,btnAdd,lbl2, btnGo});
+			panel2.Controls.AddRange(new Control[]{addrBoxPanel,lbl1,btnAddress,lbl2, btnGo});
 			panel2.ResumeLayout(false);
 
 			lblTitle=new Label();

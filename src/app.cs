@@ -704,9 +704,9 @@ namespace BlogExpress
             bool error = false;
             // The caption is captured once, so each status message replaces the previous one
             // instead of piling up after it.
-            String texttext = control.Text;
+            String caption = control.Text;
             HttpWebRequest hwRequest=null;
-            control.Text = texttext + "Request connection...";
+            control.Text = caption + "Request connection...";
             try
             {
                 hwRequest = (HttpWebRequest) WebRequest.Create(uri);
@@ -726,7 +726,7 @@ namespace BlogExpress
                 HttpWebResponse hwResponse = null;
 
                 if(proxyUri!=null) {
-                    control.Text = texttext + "Setting proxy...";
+                    control.Text = caption + "Setting proxy...";
 					WebProxy webProxy = new WebProxy(proxyUri, true);
 					hwRequest.Proxy=webProxy;
 					GlobalProxySelection.Select=webProxy;
@@ -736,7 +736,7 @@ namespace BlogExpress
 					GlobalProxySelection.Select=GlobalProxySelection.GetEmptyWebProxy();
 				}
 
-                control.Text = texttext + "Waiting for response...";
+                control.Text = caption + "Waiting for response...";
                 try
                 {
                     hwResponse = (HttpWebResponse) hwRequest.GetResponse();
@@ -802,7 +802,7 @@ namespace BlogExpress
                         {
                             Text+=new string(buffer, 0, bytecount);
                             totaldatacount+=bytecount;
-                            control.Text = texttext + "Receiving " + totaldatacount + " bytes";
+                            control.Text = caption + "Receiving " + totaldatacount + " bytes";
                         }
                         else
                         {
@@ -812,7 +812,7 @@ namespace BlogExpress
                 }
                 else if(!error)
                 {
-                    control.Text = texttext + "Not modified; closing...";
+                    control.Text = caption + "Not modified; closing...";
                     errMsg = "NOT MODIFIED";
                 }
                 // The response exists only when no error occurred, so it is closed only then.

@@ -1266,7 +1266,7 @@ namespace BlogExpress
 			ArrayList objHolder = new ArrayList();
 
 			// The whole forest is wrapped in one more ArrayList, which is why DeserializeData
-			// reads objPath[0].
+			// reads objHolder[0].
 			objHolder.Add(TagExtractor(mainTreeView.Nodes));
 
 			IFormatter formatter = new BinaryFormatter();
@@ -1358,7 +1358,7 @@ namespace BlogExpress
 		{
 			bool doneFlag = false;
 
-			ArrayList objPath = null;
+			ArrayList objHolder = null;
 
 			//Deserialize treeview
 			//The best way to deserialize the tag? try array way
@@ -1366,14 +1366,14 @@ namespace BlogExpress
 			Stream stream = new FileStream(this.optionRecord.serialFile.ToString(), FileMode.Open, FileAccess.Read, FileShare.Read);
 			try
 			{
-				// A corrupt or incompatible file leaves objPath null, and the method then reports
+				// A corrupt or incompatible file leaves objHolder null, and the method then reports
 				// failure instead of throwing.
-				objPath = (ArrayList) formatter.Deserialize(stream);
+				objHolder = (ArrayList) formatter.Deserialize(stream);
 			}
 			catch
 			{
 			}
-			if (stream!= null && formatter != null && objPath != null)
+			if (stream!= null && formatter != null && objHolder != null)
 				doneFlag = true;
 			stream.Close();
 			
@@ -1383,8 +1383,8 @@ namespace BlogExpress
 				// filled, and must not be saved over the file.
 				try
 				{
-					//Reproduce tag from objPath using original way
-					doneFlag = TagIntake((ArrayList) objPath[0], mainTreeView.Nodes);
+					//Reproduce tag from objHolder using original way
+					doneFlag = TagIntake((ArrayList) objHolder[0], mainTreeView.Nodes);
 				}
 				catch
 				{
@@ -2023,30 +2023,30 @@ namespace BlogExpress
 
 		private void AdjustBoldTreeNode(TreeNodeCollection rootNodes)
 		{
-			foreach(TreeNode tnfReader in rootNodes)
+			foreach(TreeNode tn in rootNodes)
 			{
 				// Only nodes whose content CanSync are visited. A node that cannot sync is skipped
 				// together with its whole subtree, so its descendants keep their old font.
-				if (((BlogView) tnfReader.Tag).Content.CanSync)
+				if (((BlogView) tn.Tag).Content.CanSync)
 				{
 					// The font of the last refresh is released once the new one is set; a node that
 					// has none yet gives the tree's own.
-					System.Drawing.Font oldFont = tnfReader.NodeFont;
-					if (((BlogView) tnfReader.Tag).CountNew > 0)
+					System.Drawing.Font oldFont = tn.NodeFont;
+					if (((BlogView) tn.Tag).CountNew > 0)
 					{
 						// The bold font makes nodes with unread items stand out. A new Font object
 						// is created on every refresh.
-						tnfReader.NodeFont = new System.Drawing.Font(tnfReader.TreeView.Font, System.Drawing.FontStyle.Bold);
+						tn.NodeFont = new System.Drawing.Font(tn.TreeView.Font, System.Drawing.FontStyle.Bold);
 					}
 					else
 					{
-						tnfReader.NodeFont = new System.Drawing.Font(tnfReader.TreeView.Font, System.Drawing.FontStyle.Regular);
+						tn.NodeFont = new System.Drawing.Font(tn.TreeView.Font, System.Drawing.FontStyle.Regular);
 					}
-					if (oldFont != null && oldFont != tnfReader.TreeView.Font)
+					if (oldFont != null && oldFont != tn.TreeView.Font)
 						oldFont.Dispose();
-					if (tnfReader.Nodes.Count > 0)
+					if (tn.Nodes.Count > 0)
 					{
-						this.AdjustBoldTreeNode(tnfReader.Nodes);
+						this.AdjustBoldTreeNode(tn.Nodes);
 					}
 				}
 			}
@@ -2279,12 +2279,12 @@ namespace BlogExpress
 						{
 							Cursor = Cursors.WaitCursor;
 							XmlFormatter theXmlFormatter = new XmlFormatter();
-							ArrayList inhaler = theXmlFormatter.Opml2Array(openStream, ref tmpmsg);
+							ArrayList outlines = theXmlFormatter.Opml2Array(openStream, ref tmpmsg);
 							Cursor = Cursors.Default;
-							if (inhaler != null)
+							if (outlines != null)
 							{
 								this.mainTreeView.BeginUpdate();
-								MergeOPMLForm theMergeOPMLForm = new MergeOPMLForm(this, inhaler, this.mainTreeView.SelectedNode.Nodes, theOpmlMOF.dupCheck, theOpmlMOF.createOption);
+								MergeOPMLForm theMergeOPMLForm = new MergeOPMLForm(this, outlines, this.mainTreeView.SelectedNode.Nodes, theOpmlMOF.dupCheck, theOpmlMOF.createOption);
 								theMergeOPMLForm.ShowDialog();
 								this.mainTreeView.EndUpdate();
 								this.mainTreeView.SelectedNode.Expand();
@@ -3378,15 +3378,15 @@ namespace BlogExpress
 
 		private void mainNotifyIcon_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			string newCount, nodeAP;
-			int iCountTemp;
-			iCountTemp = ((BlogView) this.mainTreeView.Nodes[0].Tag).CountNew;
-			newCount = (iCountTemp > 1)? " new items - " : " new item - ";
+			string newPlural, feedPlural;
+			int iNewCount;
+			iNewCount = ((BlogView) this.mainTreeView.Nodes[0].Tag).CountNew;
+			newPlural = (iNewCount > 1)? " new items - " : " new item - ";
 			// The "feeds" figure counts the subscriptions under the root, as the tree's tooltip does.
 			int iFeedCount = CountSubNodes(this.mainTreeView.Nodes[0].Nodes, false);
-			nodeAP = (iFeedCount > 1)? " feeds" : " feed";
-			this.mainNotifyIcon.Text = "BlogExpress Reader - " + iCountTemp.ToString() + newCount 
-									 + iFeedCount + nodeAP;
+			feedPlural = (iFeedCount > 1)? " feeds" : " feed";
+			this.mainNotifyIcon.Text = "BlogExpress Reader - " + iNewCount.ToString() + newPlural 
+									 + iFeedCount + feedPlural;
 		}
 	}
 }
