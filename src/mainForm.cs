@@ -2801,18 +2801,17 @@ namespace BlogExpress
 			{
 				optionRecord.InitBEDir();
 				optionRecord.InitTempCollection("blogview.html");
-				// The splitter follows the panel, as at the start, to stay between the tree and the
-				// browser.
 				if (optionRecord.leftPanel)
 				{
 					this.pnlSide.Dock = DockStyle.Left;
-					this.splitterSide.Dock = DockStyle.Left;
 				}
 				else
 				{
 					this.pnlSide.Dock = DockStyle.Right;
-					this.splitterSide.Dock = DockStyle.Right;
 				}
+				// The splitter follows the panel, as at the start, to stay between the tree and the
+				// browser.
+				this.splitterSide.Dock = this.pnlSide.Dock;
 				// Data is written to the new location before the old file is deleted.
 				SerializeData();
 				this.ViewNodeHtml(this.mainTreeView.SelectedNode);
